@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+public class PlayerStatsLocalStorage : PlayerStatsStorage {
+	private const string kFilename = "properties";
+
+    public void SaveAsync(PlayerStats.Data data, Action<bool> callback)
+    {
+		try
+		{
+			PlayerStatsUtil.SerializeToFile(data, kFilename);
+			callback(true);
+		}
+		catch(Exception) 
+		{
+			callback(false);
+		}
+    }
+
+    public void LoadAsync(Action<bool, PlayerStats.Data> callback)
+    {
+		if (PlayerStatsUtil.SaveFileExists(kFilename))
+		{		
+			try
+			{
+				PlayerStats.Data data = PlayerStatsUtil.DeserializeFromFile(kFilename);
+				callback(true, data);
+			}
+			catch(Exception) 
+			{
+                callback(false, default(PlayerStats.Data));
+			}
+		}
+		else
+		{
+			Debug.Log("[SaveGame][Local] Savegame does not exist yet");
+			callback(false, default(PlayerStats.Data));
+		}
+    }
+}
