@@ -18,7 +18,7 @@ public class CameraFit : MonoBehaviour {
 		GameConfiguration.ScreenType current = GameConfiguration.Instance.GetScreenType();
 		// Width over height, so below 1 the screen is portrait.
 		float screenRatio = (float)Screen.width / Screen.height;
-		float targetCameraSize = (current == GameConfiguration.ScreenType.ST_NARROW) ? m_NarrowScreenSize : m_WideScreenSize;
+		float targetCameraSize = (current == GameConfiguration.ScreenType.ST_NARROW_SCREEN) ? m_NarrowScreenSize : m_WideScreenSize;
 		// In portrait the size is divided by the ratio so the configured size holds horizontally,
 		// e.g. size 5 at ratio 0.5 gives 10.
 		if (screenRatio < 1f)
@@ -30,5 +30,12 @@ public class CameraFit : MonoBehaviour {
 		{
 			m_Camera.orthographicSize = targetCameraSize;
 		}
+	}
+
+	/// <summary>
+	/// Screen pixels per world unit.
+	/// </summary>
+	public float GetScale() {
+		return Screen.height / (2.0f * m_Camera.orthographicSize);
 	}
 }

@@ -11,7 +11,7 @@ public class CanvasScalerExt : MonoBehaviour {
 	/// <summary>
 	/// Autodetect defers to GameConfiguration each frame; any other value forces that device type.
 	/// </summary>
-	public GameConfiguration.DeviceType m_DeviceType = GameConfiguration.DeviceType.DT_AUTODETECT;
+	public GameConfiguration.DeviceType m_DeviceType = GameConfiguration.DeviceType.DT_DEFAULT;
 	
 	// Component
 	private CanvasScaler m_CanvasScaler = null;
@@ -24,7 +24,7 @@ public class CanvasScalerExt : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		GameConfiguration.DeviceType current = GameConfiguration.DeviceType.DT_PHONE;
-		if (m_DeviceType == GameConfiguration.DeviceType.DT_AUTODETECT)
+		if (m_DeviceType == GameConfiguration.DeviceType.DT_DEFAULT)
 		{
 			current = GameConfiguration.Instance.GetDeviceType();
 		}
@@ -35,5 +35,13 @@ public class CanvasScalerExt : MonoBehaviour {
 		// Every type other than phone, tablet included, uses the tablet reference resolution.
 		m_CanvasScaler.referenceResolution = (current == GameConfiguration.DeviceType.DT_PHONE) ? m_PhoneReferenceResolution : m_TabletReferenceResolution;
 		
+	}
+
+	/// <summary>
+	/// Screen pixels per reference pixel, on each axis.
+	/// </summary>
+	public Vector2 GetScale() {
+		Vector2 reference = m_CanvasScaler.referenceResolution;
+		return new Vector2(Screen.width / reference.x, Screen.height / reference.y);
 	}
 }

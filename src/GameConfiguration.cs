@@ -27,6 +27,7 @@ public class GameConfiguration
 
 	public enum ScreenType { ST_NARROW_SCREEN, ST_WIDE_SCREEN };
 	public enum DeviceType { DT_DEFAULT, DT_PHONE, DT_TABLET }
+	public enum BuildingIds { BI_CELL_TOWER = 0 };
 
 	static int CULTURE_GLOBAL_LIMIT_MIN = 80;
 	static int SCIENCE_GLOBAL_LIMIT_MIN = 40;
