@@ -180,8 +180,6 @@ public static class ExampleScene
 		c.m_ResultsWindowBestScoresValue = Label(c.m_ResultsWindow, "BestScoresValue").gameObject;
 		c.m_ResultsWindowScoresValue = Label(c.m_ResultsWindow, "ScoresValue").gameObject;
 		c.m_ResultsWindowIcon = AgeIcons(c.m_ResultsWindow);
-		// A caption that repeats the HUD's best score line when the window opens.
-		Label(c.m_ResultsWindow, "Best").gameObject.AddComponent<TextGetter>().m_SourceText = c.m_BestScoresObject.GetComponent<Text>();
 
 		c.m_WIPWindow = Obj(ui, "WIPWindow", false);
 		c.m_ConfirmRestartWindow = Obj(ui, "ConfirmRestartWindow", false);
@@ -309,6 +307,7 @@ public static class ExampleScene
 		c.m_QuitWindow = Obj(ui, "QuitWindow", false);
 		c.m_HowToPlayWindow = HowToPlayWindow(ui);
 		c.m_SupportID = Label(c.m_HowToPlayWindow, "SupportID");
+		Label(c.m_HowToPlayWindow, "SupportIDFooter").gameObject.AddComponent<TextGetter>().m_SourceText = c.m_SupportID;
 		c.m_HZShowMediationTestSuite = Obj(ui, "MediationTestSuiteButton", false);
 	}
 

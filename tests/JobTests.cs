@@ -410,10 +410,6 @@ public class JobTests : GameTest
 		StartSaved(false, ps => ps.GameNum = 2);
 		Stats.Scores = 70;
 		EndGame();
-		GameObject results = InGameUIController.Instance.m_ResultsWindow;
-		results.SetActive(false);
-		results.SetActive(true);
-		Assert.Equal("Best: 70", Text("GameState/InGameUI/ResultsWindow/Best"));
 
 		Press("InGameUIController", "ResultsWindowOnLeaderboardsButtonPressed");
 		Assert.Contains(ConfigurationProperties.GP_LEADERBOARD_ID + ": Player 70", Output);
@@ -512,6 +508,7 @@ public class JobTests : GameTest
 		Assert.Empty(NoodleNewsClient.SupportResponses);
 		Assert.Equal("HowToPlayWindow", TopWindow());
 		Assert.Equal("support-7", MapUIController.Instance.m_SupportID.text);
+		Assert.Equal("support-7", Text("MapState/MapUI/HowToPlayWindow/SupportIDFooter"));
 	}
 
 	[Fact]
