@@ -13,7 +13,7 @@ public static class ExampleScene
 	public const int Hints = 13;
 
 	/// <summary>Map x of building i inside the map background container.</summary>
-	public static float BuildingX(int i)
+	static float BuildingX(int i)
 	{
 		return 2.09f + 7.5f * i;
 	}

@@ -30,11 +30,6 @@ public class IAPManager : IStoreListener
 
 	public void Initialize()
 	{
-		if (IsInitialized())
-		{
-			return;
-		}
-
 		ConfigurationBuilder builder = ConfigurationBuilder.Instance();
 		foreach (IAPCurrencyProduct product in ConfigurationProperties.IAP_ALL)
 		{
@@ -48,18 +43,9 @@ public class IAPManager : IStoreListener
 		return m_StoreController != null;
 	}
 
-	/// <summary>
-	/// Null until the store is initialized or for a product it does not know.
-	/// </summary>
 	public ProductMetadata GetProductMetadata(string productId)
 	{
-		if (!IsInitialized())
-		{
-			return null;
-		}
-
-		Product product = m_StoreController.products.WithID(productId);
-		return product != null ? product.metadata : null;
+		return m_StoreController.products.WithID(productId).metadata;
 	}
 
 	/// <summary>
@@ -68,29 +54,13 @@ public class IAPManager : IStoreListener
 	/// </summary>
 	public bool BuyConsumable(string productId)
 	{
-		if (!IsInitialized())
-		{
-			return false;
-		}
-
-		Product product = m_StoreController.products.WithID(productId);
-		if (product == null)
-		{
-			return false;
-		}
-
-		m_StoreController.InitiatePurchase(product);
+		m_StoreController.InitiatePurchase(m_StoreController.products.WithID(productId));
 		return true;
 	}
 
 	public void OnInitialized(IStoreController controller)
 	{
 		m_StoreController = controller;
-	}
-
-	public void OnInitializeFailed(InitializationFailureReason error)
-	{
-		Debug.LogFormat("IAP initialization failed: {0}", error);
 	}
 
 	/// <summary>

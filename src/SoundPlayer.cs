@@ -3,10 +3,7 @@
 /// </summary>
 public class SoundPlayer
 {
-	Match3 m_Match3;
-
 	public SoundPlayer(Match3 match3)
 	{
-		m_Match3 = match3;
 	}
 }

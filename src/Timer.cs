@@ -52,11 +52,6 @@ public class Timer
 		}
 	}
 
-	public float GetInterval()
-	{
-		return m_Interval;
-	}
-
 	public float GetElapsedTime()
 	{
 		return m_ElapsedTime;

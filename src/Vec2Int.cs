@@ -45,19 +45,4 @@ public struct Vec2Int
 	{
 		return !(a == b);
 	}
-
-	public override bool Equals(object obj)
-	{
-		return obj is Vec2Int && this == (Vec2Int)obj;
-	}
-
-	public override int GetHashCode()
-	{
-		return x * 397 ^ y;
-	}
-
-	public override string ToString()
-	{
-		return string.Format("({0}, {1})", x, y);
-	}
 }

@@ -26,14 +26,4 @@ public class WindowActionData
 	{
 		return !(data == window);
 	}
-
-	public override bool Equals(object obj)
-	{
-		return ReferenceEquals(this, obj);
-	}
-
-	public override int GetHashCode()
-	{
-		return base.GetHashCode();
-	}
 }

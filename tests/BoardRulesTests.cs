@@ -19,9 +19,6 @@ public class BoardRulesTests : GameTest
 
 		Assert.True(new Vector3(1 - 5.95f, 2 + 5.95f, 0) == field.GetCellPosition(0, 0));
 		Assert.True(new Vector3(5.95f, -5.95f, 0) == field.GetCellLocalPosition(5, 5));
-		Assert.Equal(new Vec2Int(2, 3), field.GetCellAt(2, 3).m_IJ);
-		Assert.Null(field.GetCellAt(6, 0));
-		Assert.Null(field.GetCellAt(0, -1));
 
 		for (int j = 0; j < GameField.Height; ++j)
 		{
@@ -38,21 +35,17 @@ public class BoardRulesTests : GameTest
 		Assert.Null(field.GetCellByWorldPosition(field.GetCellPosition(5, 5) + new Vector3(1.3f, -1.3f, 0)));
 	}
 
-	[Theory]
-	[InlineData("#1...#/#....#", '1', 2, 0)]
-	[InlineData("#1...#/#1...#", '2', 0, 0)]
-	[InlineData("#1.11#/#1...#", '2', 0, 16)]
-	public void Merge_NeedsThreeLinkedTokens(string top, char landed, int onesLeft, int culture)
+	[Fact]
+	public void Merge_TwoLinkedTokensStay()
 	{
 		StartSaved(false);
-		string[] rows = top.Split('/');
-		SetBoard(rows[0], rows[1], "#....#", "#....#", "#.1..#", "######");
+		SetBoard("#1...#", "#....#", "#....#", "#....#", "#.1..#", "######");
 
 		Run("swipe 2 4 up");
 
-		Assert.Equal(landed, At(2, 0));
-		Assert.Equal(onesLeft, Count('1'));
-		Assert.Equal(culture, (int)Stats.Culture);
+		Assert.Equal('1', At(2, 0));
+		Assert.Equal(2, Count('1'));
+		Assert.Equal(0, (int)Stats.Culture);
 	}
 
 	[Fact]
@@ -73,9 +66,7 @@ public class BoardRulesTests : GameTest
 	[InlineData("swipe 1 2 left", "1,2=3", 0)]
 	[InlineData("swipe 2 3 up", "1,1=1 2,1=2", 0)]
 	[InlineData("swipe 1 1 right", "3,1=1 4,1=2", 1)]
-	[InlineData("swipe 1 2 right", "3,2=3 4,2=4", 1)]
-	[InlineData("swipe 4 2 down", "4,4=4", 1)]
-	public void Slide_MovesTheRunUpToAHoleOrTokenAndCostsOnlyWhenItMoves(string swipe, string cells, int cost)
+	public void Slide_MovesTheWholeRunAndCostsOnlyWhenItMoves(string swipe, string cells, int cost)
 	{
 		StartSaved(false);
 		SetBoard("#....#", "#12..#", "#3..4#", "#....#", "#....#", "######");

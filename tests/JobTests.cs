@@ -27,18 +27,16 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job01_Start_FirstRunPlaysTheTutorialBoard()
+	public void Job01_Start_FirstRunPlaysTheTutorialBoardThenTheMapOpens()
 	{
 		Start();
 		Assert.StartsWith("== gameplay | window: none | tutorial: 0 [Hint0] ==", Session.Screen());
 		Assert.Equal("#.0.0#/#..0.#/#0..0#/#0.0.#/#.0.0#/######", Board());
 		Assert.Equal(Board(), ScreenBoard());
 		Assert.True(Stats.SessionInProgress);
-	}
 
-	[Fact]
-	public void Job01_Start_FinishedTutorialOpensTheMap()
-	{
+		Run("quit");
+		ResetStatics();
 		StartSaved(true);
 		Assert.StartsWith("== map | window: none | tutorial: none ==", Session.Screen());
 		Assert.Equal(AppStateController.State.ST_MAP, AppStateController.Instance.CurrentState());
@@ -68,23 +66,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job02_Slide_FullBoardEndsTheGameWithResults()
-	{
-		StartSaved(false);
-		Stats.Scores = 120;
-		EndGame();
-
-		Assert.Equal(0, Match3.Instance.GameFieldLogic.GetEmptyCellsCount());
-		Assert.Equal("ResultsWindow", TopWindow());
-		Assert.False(InGameUIController.Instance.m_HUD.activeSelf);
-		Assert.Equal("120", Text("GameState/InGameUI/ResultsWindow/ScoresValue"));
-		Assert.Equal(120, (int)Stats.BestScores);
-		Assert.False(Stats.SessionInProgress);
-		Assert.True(Stats.GamePlayTutorialFinished);
-	}
-
-	[Fact]
-	public void Job03_Tutorial_FirstGameTakesOnlyTheTwoTutorialSwipes()
+	public void Job03_Tutorial_FirstGameSwipesTheFreeUfoAndTheMapGuides()
 	{
 		Start();
 		string board = Board();
@@ -102,18 +84,21 @@ public class JobTests : GameTest
 		Assert.True(Stats.GamePlayPrimaryTutorialFinished);
 
 		Press("InGameUIController", "NewAgeAchievedWindowOnCloseButtonPressed");
+		Press("InGameUIController", "OpenCharactersShop");
+		Assert.StartsWith("== gameplay | window: ShopWindow | tutorial: 11 [Hint11] ==", Session.Screen());
+		Run("click " + ShopItems + "Item 1000/BuyButton");
+		Assert.StartsWith("== gameplay | window: none | tutorial: 12 [Hint12] ==", Session.Screen());
+		Assert.Contains("reserve: UFO", Session.Screen());
+		Run("drop 1 1");
+		Assert.Equal('.', At(1, 1));
+		Assert.StartsWith("== gameplay | window: none | tutorial: none ==", Session.Screen());
+		Assert.Contains("reserve: empty", Session.Screen());
+
 		int turn = Match3.Instance.GameFieldLogic.TurnId;
 		Run("swipe 4 2 left");
 		Assert.Equal(turn + 1, Match3.Instance.GameFieldLogic.TurnId);
 		Assert.Equal(147, (int)Stats.Energy);
-	}
 
-	[Fact]
-	public void Job03_Tutorial_MapGuidesCollectConstructCompleteAndPlay()
-	{
-		Start();
-		Run("swipe 3 1 left");
-		Run("swipe 3 3 up");
 		Stats.GamePlayTutorialFinished = true;
 		Restart();
 		Assert.StartsWith("== map | window: none | tutorial: 4 [Hint4] ==", Session.Screen());
@@ -177,42 +162,6 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job05_CharactersShop_GivesTheUfoForACompletedAd()
-	{
-		StartSaved(false);
-		Press("InGameUIController", "OpenCharactersShop");
-		Assert.False(Find(ShopItems + "Item 1000/BuyButton").GetComponent<Button>().interactable);
-		Press("InGameUIController", "CloseCharactersShop");
-
-		HZIncentivizedAd.QueueCompletedAd();
-		Press("InGameUIController", "OpenCharactersShop");
-		Run("click " + ShopItems + "Item 1000/BuyButton");
-
-		Assert.Contains("reserve: UFO", Session.Screen());
-		Assert.Equal(3, (int)Stats.Ufo);
-		Assert.Null(TopWindow());
-	}
-
-	[Fact]
-	public void Job05_CharactersShop_TutorialGivesTheFirstUfoFree()
-	{
-		Start();
-		Run("swipe 3 1 left");
-		Run("swipe 3 3 up");
-		Press("InGameUIController", "NewAgeAchievedWindowOnCloseButtonPressed");
-		Press("InGameUIController", "OpenCharactersShop");
-		Assert.StartsWith("== gameplay | window: ShopWindow | tutorial: 11 [Hint11] ==", Session.Screen());
-		Run("click " + ShopItems + "Item 1000/BuyButton");
-		Assert.StartsWith("== gameplay | window: none | tutorial: 12 [Hint12] ==", Session.Screen());
-		Assert.Contains("reserve: UFO", Session.Screen());
-
-		Run("drop 1 1");
-		Assert.Equal('.', At(1, 1));
-		Assert.StartsWith("== gameplay | window: none | tutorial: none ==", Session.Screen());
-		Assert.Contains("reserve: empty", Session.Screen());
-	}
-
-	[Fact]
 	public void Job06_Reserve_DropsACharacterOnACellAndTheUfoOnAToken()
 	{
 		StartSaved(false, ps => ps.Culture = 100);
@@ -227,6 +176,9 @@ public class JobTests : GameTest
 		HZIncentivizedAd.QueueCompletedAd();
 		Press("InGameUIController", "OpenCharactersShop");
 		Run("click " + ShopItems + "Item 1000/BuyButton");
+		Assert.Contains("reserve: UFO", Session.Screen());
+		Assert.Equal(3, (int)Stats.Ufo);
+		Assert.Null(TopWindow());
 		int tokens = CountTokens();
 		Run("drop 4 4");
 
@@ -410,6 +362,13 @@ public class JobTests : GameTest
 		StartSaved(false, ps => ps.GameNum = 2);
 		Stats.Scores = 70;
 		EndGame();
+		Assert.Equal(0, Match3.Instance.GameFieldLogic.GetEmptyCellsCount());
+		Assert.Equal("ResultsWindow", TopWindow());
+		Assert.False(InGameUIController.Instance.m_HUD.activeSelf);
+		Assert.Equal("70", Text("GameState/InGameUI/ResultsWindow/ScoresValue"));
+		Assert.Equal(70, (int)Stats.BestScores);
+		Assert.False(Stats.SessionInProgress);
+		Assert.True(Stats.GamePlayTutorialFinished);
 
 		Press("InGameUIController", "ResultsWindowOnLeaderboardsButtonPressed");
 		Assert.Contains(ConfigurationProperties.GP_LEADERBOARD_ID + ": Player 70", Output);
@@ -462,7 +421,7 @@ public class JobTests : GameTest
 		Run("focus off");
 		string title = LanguageManager.Instance.GetTextValue("GAME_TITLE");
 		Assert.Collection(UnityAndroidLocalNotifications.Scheduled,
-			n => { Assert.Equal(60 * (150 - 10), n.delay); Assert.Equal(title, n.title); },
+			n => { Assert.Equal(60 * (150 - 10), n.delay); Assert.Equal(title, n.title); Assert.Equal(LanguageManager.Instance.GetTextValue("NOTIF_ENERGY_REFILLED"), n.text); },
 			n => Assert.InRange(n.delay, 25, 30),
 			n => Assert.Equal(24 * 60 * 60, n.delay));
 
@@ -512,9 +471,35 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_UiComponents_OnTheBoard()
+	public void Job20_UiComponents_OnTheMapTheBoardAndPopUpsThroughThePool()
 	{
-		StartSaved(false);
+		StartSaved(true, ps => ps.AgeId = 3);
+		PulseAnimator pulse = Find("MapState/MapBkgContainer/Building0").GetComponent<PulseAnimator>();
+		Run("tap 0");
+		Assert.True(pulse.m_Play);
+		Press("MapStateController", "DeselectCurrentBuilding");
+		Assert.False(pulse.m_Play);
+
+		Animator water = Find("MapState/MapBkgContainer/Water").GetComponent<Animator>();
+		Assert.Equal("Idle", water.CurrentStateName);
+		Assert.Equal(0, water.speed);
+
+		Assert.Null(Find("MapState/MapBkgContainer/Clouds/3"));
+		Assert.NotNull(Find("MapState/MapBkgContainer/Clouds/4"));
+		Assert.Equal(0, Find("MapState/MapBkgContainer/Clouds/4").transform.childCount);
+
+		Transform window = MapUIController.Instance.m_HowToPlayWindow.transform;
+		window.FindChild("Page0").position = new Vector3(1, 2, 0);
+		window.FindChild("Page1").position = new Vector3(4, 2, 0);
+		Press("MapUIController", "ShowHowToPlayWindow");
+		Assert.Equal(new Vector3(1, 2, 0), window.FindChild("PageIndicator").position);
+		window.FindChild("ScrollView").GetComponent<ScrollRectSnap>().OpenAtPage(1);
+		Run("wait 0.1");
+		Assert.Equal(new Vector3(4, 2, 0), window.FindChild("PageIndicator").position);
+
+		Press("MapUIController", "HideHowToPlayWindow");
+		Stats.AgeId = 0;
+		Press("MapUIController", "PlayGame");
 		Camera camera = Camera.main;
 		Assert.Equal(8.0f * 1920 / 1080, camera.orthographicSize, 3);
 		CanvasScaler scaler = Find("Canvas").GetComponent<CanvasScaler>();
@@ -542,40 +527,7 @@ public class JobTests : GameTest
 		Assert.Null(Find("Canvas/Splash"));
 		Assert.Equal("Shake", Find("GameState/InGameUI/HUD/ShopButton").GetComponent<Animator>().CurrentStateName);
 		Assert.Equal(0, Find("GameState/InGameUI/HUD/ShopButton").GetComponent<ParticleSystem>().emission.rate.constantMax);
-	}
 
-	[Fact]
-	public void Job20_UiComponents_OnTheMap()
-	{
-		StartSaved(true, ps => ps.AgeId = 3);
-		PulseAnimator pulse = Find("MapState/MapBkgContainer/Building0").GetComponent<PulseAnimator>();
-		Run("tap 0");
-		Assert.True(pulse.m_Play);
-		Press("MapStateController", "DeselectCurrentBuilding");
-		Assert.False(pulse.m_Play);
-
-		Animator water = Find("MapState/MapBkgContainer/Water").GetComponent<Animator>();
-		Assert.Equal("Idle", water.CurrentStateName);
-		Assert.Equal(0, water.speed);
-
-		Assert.Null(Find("MapState/MapBkgContainer/Clouds/3"));
-		Assert.NotNull(Find("MapState/MapBkgContainer/Clouds/4"));
-		Assert.Equal(0, Find("MapState/MapBkgContainer/Clouds/4").transform.childCount);
-
-		Transform window = MapUIController.Instance.m_HowToPlayWindow.transform;
-		window.FindChild("Page0").position = new Vector3(1, 2, 0);
-		window.FindChild("Page1").position = new Vector3(4, 2, 0);
-		Press("MapUIController", "ShowHowToPlayWindow");
-		Assert.Equal(new Vector3(1, 2, 0), window.FindChild("PageIndicator").position);
-		window.FindChild("ScrollView").GetComponent<ScrollRectSnap>().OpenAtPage(1);
-		Run("wait 0.1");
-		Assert.Equal(new Vector3(4, 2, 0), window.FindChild("PageIndicator").position);
-	}
-
-	[Fact]
-	public void Job20_PopUpsThroughThePool()
-	{
-		StartSaved(false);
 		SetBoard("#111.#", "#....#", "#....#", "#....#", "#ggg1#", "######");
 		Run("swipe 4 4 up");
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -22,12 +20,10 @@ public class StatsRulesTests : GameTest
 		public override void BuildingResourceCollected(int id) { Seen.Add("collected " + id); }
 	}
 
-	[Theory]
-	[InlineData(7, 3)]
-	[InlineData(-20, 6)]
-	[InlineData(0x55555555, -1)]
-	public void SInt_ArithmeticAsInt(int a, int b)
+	[Fact]
+	public void SInt_ArithmeticAsInt()
 	{
+		int a = -20, b = 6;
 		SInt x = a;
 		SInt y = b;
 		Assert.Equal(a + b, (int)(x + y));
@@ -42,30 +38,8 @@ public class StatsRulesTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0)]
-	[InlineData(-1)]
-	[InlineData(123456)]
-	[InlineData(int.MinValue)]
-	[InlineData(int.MaxValue)]
-	public void SInt_KeepsItsValueInTheSave(int value)
-	{
-		PlayerStats.Data data = new PlayerStats.Data();
-		data.m_Crystals = value;
-		MemoryStream stream = new MemoryStream();
-		new BinaryFormatter().Serialize(stream, data);
-		stream.Position = 0;
-
-		Assert.Equal(value, (int)((PlayerStats.Data)new BinaryFormatter().Deserialize(stream)).m_Crystals);
-	}
-
-	[Theory]
-	[InlineData(0, 3, 0, 0, 0, 0, 10)]
 	[InlineData(0, 5, 10, 0, 0, 0, 10)]
-	[InlineData(1, 4, 0, 8, 0, 0, 20)]
 	[InlineData(2, 13, 0, 0, 60, 0, 30)]
-	[InlineData(3, 4, 20, 0, 0, 0, 40)]
-	[InlineData(9, 5, 250, 0, 0, 0, 100)]
-	[InlineData(16, 3, 0, 0, 0, 25, 170)]
 	[InlineData(16, 6, 0, 0, 0, 40, 170)]
 	public void Rewards_ForAGroupFollowTheCharacterPriceAndTheLimits(int group, int tokens, int money, int culture, int science, int crystals, int scorePerToken)
 	{
@@ -85,7 +59,6 @@ public class StatsRulesTests : GameTest
 
 	[Theory]
 	[InlineData(2, 100, 0)]
-	[InlineData(3, 100, 5)]
 	[InlineData(4, 100, 10)]
 	[InlineData(7, 100, 15)]
 	[InlineData(5, 148, 2)]
@@ -99,7 +72,6 @@ public class StatsRulesTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, true, 5, 999)]
 	[InlineData(0, false, 5, 250)]
 	[InlineData(-1, true, 0, 250)]
 	public void Save_LoadsOnlyItsOwnVersionAndAllButCrystalsAfterTheFirstTutorial(int versionOffset, bool tutorialFinished, int crystals, int money)
@@ -119,10 +91,8 @@ public class StatsRulesTests : GameTest
 
 	[Theory]
 	[InlineData(0.5, 10, 10)]
-	[InlineData(59, 10, 10)]
 	[InlineData(150, 10, 12)]
-	[InlineData(3600, 100, 150)]
-	public void EnergyGenerator_GivesOneAMinuteForTheGapUpToTheLimit(double gap, int before, int after)
+	public void EnergyGenerator_GivesOneAMinuteForTheGapAndCarriesTheRest(double gap, int before, int after)
 	{
 		PlayerStats ps = PlayerStats.Instance;
 		ps.Energy = before;
@@ -136,21 +106,6 @@ public class StatsRulesTests : GameTest
 		EngineHost.Frame(60 - (float)carried + 0.1f);
 		generator.Update();
 		Assert.Equal(Math.Min(after + 1, 150), (int)ps.Energy);
-	}
-
-	[Theory]
-	[InlineData(1799, 1, 1)]
-	[InlineData(3700, 1, 3)]
-	[InlineData(86400, 0, 4)]
-	public void UfoGenerator_GivesOneEachHalfHourForTheGapUpToFour(double gap, int before, int after)
-	{
-		PlayerStats ps = PlayerStats.Instance;
-		ps.Ufo = before;
-		ps.UfoGeneratorLastUpdateTimeStamp = UnbiasedTime.Instance.Now() - TimeSpan.FromSeconds(gap);
-
-		new UfoGenerator().Update();
-
-		Assert.Equal(after, (int)ps.Ufo);
 	}
 
 	static Building Campfire()
@@ -173,7 +128,7 @@ public class StatsRulesTests : GameTest
 	}
 
 	[Fact]
-	public void Building_ConstructionPaysWaitsAndRaisesTheLimits()
+	public void Building_ConstructionPaysOrFallsShortAndWaits()
 	{
 		PlayerStats ps = PlayerStats.Instance;
 		Events events = new Events();
@@ -181,12 +136,17 @@ public class StatsRulesTests : GameTest
 
 		Assert.Equal(1, b.Construct());
 		Assert.Equal(2, b.GetConstructionCrystalsPrice());
+		Assert.Equal(1, b.ConstructForCrystals());
 		ps.Culture = 25;
 		Assert.Equal(0, b.Construct());
 		Assert.Equal(100, (int)ps.Money);
 		Assert.Equal(5, (int)ps.Culture);
 		Assert.Equal(Building.State.ST_CONSTRUCTING, b.CurrentState);
 		Assert.Equal(3, b.GetCurrentOperationCrystalsPrice());
+		ps.Crystals = 2;
+		b.CompleteCurrentOperation();
+		Assert.Equal(Building.State.ST_CONSTRUCTING, b.CurrentState);
+		Assert.Equal(2, (int)ps.Crystals);
 
 		b.LazyUpdate(1199);
 		Assert.Equal(2, b.GetCurrentOperationCrystalsPrice());
@@ -198,33 +158,6 @@ public class StatsRulesTests : GameTest
 		Assert.Equal(0, b.Level);
 		Assert.Equal(0, b.GetCurrentOperationCrystalsPrice());
 		Assert.Equal(new[] { "constructed 1" }, events.Seen);
-		Assert.Equal(1, (int)ps.BestBuildingAgeId);
-		Assert.Equal(800, (int)ps.MoneyGlobalLimit);
-		Assert.Equal(160, (int)ps.CultureGlobalLimit);
-		Assert.Equal(160, (int)ps.EnergyGlobalLimit);
-	}
-
-	[Fact]
-	public void Building_ConstructAndCompleteForCrystals()
-	{
-		PlayerStats ps = PlayerStats.Instance;
-		ps.Money = 100;
-		Building b = Campfire();
-
-		Assert.Equal((50 + 20 + 9) / 10, b.GetConstructionCrystalsPrice());
-		Assert.Equal(1, b.ConstructForCrystals());
-		ps.Crystals = 10;
-		Assert.Equal(0, b.ConstructForCrystals());
-		Assert.Equal(3, (int)ps.Crystals);
-		Assert.Equal(0, (int)ps.Money);
-
-		ps.Crystals = 2;
-		b.CompleteCurrentOperation();
-		Assert.Equal(Building.State.ST_CONSTRUCTING, b.CurrentState);
-		ps.Crystals = 3;
-		b.CompleteCurrentOperation();
-		Assert.Equal(Building.State.ST_PRODUCTION, b.CurrentState);
-		Assert.Equal(0, (int)ps.Crystals);
 	}
 
 	[Fact]

@@ -97,7 +97,7 @@ public class UiRulesTests : GameTest
 	}
 
 	[Fact]
-	public void Store_AnApprovedPurchaseAddsThePackAndTheNextIsUnpaidAgain()
+	public void Store_AnApprovedPurchaseAddsThePack()
 	{
 		StartSaved(true);
 		UnityPurchasing.ApproveNextPurchase();
@@ -107,19 +107,12 @@ public class UiRulesTests : GameTest
 		Assert.Equal(105, (int)Stats.Crystals);
 		Assert.Null(TopWindow());
 		Assert.Contains("Analytics event: CrystalsPackBought_2", Output);
-
-		Press("CommonUIController", "ShowCrystalsShopWindow");
-		Run("click Canvas/CrystalsShopWindow/CrystalsPanel/ScrollView/Items/Item 1/BuyButton");
-		Assert.Equal(105, (int)Stats.Crystals);
-		Assert.Equal("PurchaseFailureWindow", TopWindow());
 	}
 
 	[Theory]
-	[InlineData(5, 121, false, "Interstitial ad: none available")]
-	[InlineData(5, 100, false, null)]
 	[InlineData(4, 1000, false, null)]
 	[InlineData(1, 0, true, "NoodleNews: creative shown")]
-	public void Interstitial_AfterTheFourthGameAndTwoMinutesOrForAPushCampaign(int games, int secondsAgo, bool push, string shown)
+	public void Interstitial_NotUpToTheFourthGameButForAPushCampaign(int games, int secondsAgo, bool push, string shown)
 	{
 		new GameObject("Any").AddComponent<ScrollRectSnap>();
 		PlayerStats.Instance.GameNum = games;

@@ -3,31 +3,26 @@ using System;
 
 namespace UnityEngine
 {
+	/// <summary>Making one throws, so its methods are never reached.</summary>
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args)
+		public AndroidJavaObject(string className)
 		{
-			throw NoJava(className);
-		}
-
-		internal static Exception NoJava(string className)
-		{
-			return new PlatformNotSupportedException("No Java runtime for " + className);
+			throw new PlatformNotSupportedException("No Java runtime for " + className);
 		}
 
 		public void Call(string methodName, params object[] args)
 		{
-			throw NoJava(methodName);
 		}
 
 		public T GetStatic<T>(string fieldName)
 		{
-			throw NoJava(fieldName);
+			return default(T);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			throw NoJava(methodName);
+			return default(T);
 		}
 	}
 

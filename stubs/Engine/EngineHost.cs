@@ -1,6 +1,5 @@
 // Stands in for the engine's player loop: scene load, frames, lifecycle messages, coroutines, Instantiate and Destroy; driven by the start program and the tests.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -11,7 +10,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		internal static readonly List<Object> s_PendingDestroy = new List<Object>();
+		internal static readonly List<GameObject> s_PendingDestroy = new List<GameObject>();
 		static readonly List<Action> s_NextFrame = new List<Action>();
 		internal static bool s_Loaded;
 		static int s_Frame;
@@ -27,7 +26,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components.ToArray())
 				{
 					MonoBehaviour b = c as MonoBehaviour;
-					if (b != null && !b.m_Destroyed && go.activeInHierarchy)
+					if (b != null && go.activeInHierarchy)
 						AwakeAndEnable(b);
 				}
 			}
@@ -47,7 +46,7 @@ namespace UnityEngine
 			MonoBehaviour[] behaviours = s_Behaviours.ToArray();
 			foreach (MonoBehaviour b in behaviours)
 			{
-				if (!b.m_Started && b.m_EnableSent && !b.m_Destroyed)
+				if (!b.m_Started && b.m_EnableSent)
 				{
 					b.m_Started = true;
 					Call(b, Messages.Of(b).Start);
@@ -55,7 +54,7 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour b in behaviours)
 			{
-				if (b.m_Started && b.m_EnableSent && !b.m_Destroyed)
+				if (b.m_Started && b.m_EnableSent)
 					Call(b, Messages.Of(b).Update);
 			}
 
@@ -75,10 +74,10 @@ namespace UnityEngine
 
 			while (s_PendingDestroy.Count > 0)
 			{
-				Object[] pending = s_PendingDestroy.ToArray();
+				GameObject[] pending = s_PendingDestroy.ToArray();
 				s_PendingDestroy.Clear();
-				foreach (Object o in pending)
-					DestroyNow(o);
+				foreach (GameObject go in pending)
+					DestroyNow(go);
 			}
 
 			Input.s_Down = false;
@@ -110,26 +109,19 @@ namespace UnityEngine
 			Input.s_KeysUp.Add(key);
 		}
 
-		public static void SetScreen(int width, int height, float dpi)
-		{
-			Screen.s_Width = width;
-			Screen.s_Height = height;
-			Screen.s_Dpi = dpi;
-		}
-
 		/// <summary>OnApplicationPause(!hasFocus), then OnApplicationFocus(hasFocus), to every active behaviour.</summary>
 		public static void Focus(bool hasFocus)
 		{
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 			{
 				Action<MonoBehaviour, bool> pause = Messages.Of(b).OnApplicationPause;
-				if (pause != null && b.m_EnableSent && !b.m_Destroyed)
+				if (pause != null && b.m_EnableSent)
 					pause(b, !hasFocus);
 			}
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 			{
 				Action<MonoBehaviour, bool> focus = Messages.Of(b).OnApplicationFocus;
-				if (focus != null && b.m_EnableSent && !b.m_Destroyed)
+				if (focus != null && b.m_EnableSent)
 					focus(b, hasFocus);
 			}
 		}
@@ -139,7 +131,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 			{
-				if (b.m_EnableSent && !b.m_Destroyed)
+				if (b.m_EnableSent)
 					Call(b, Messages.Of(b).OnApplicationQuit);
 			}
 		}
@@ -149,7 +141,7 @@ namespace UnityEngine
 			s_NextFrame.Add(action);
 		}
 
-		/// <summary>A fresh engine: every object is forgotten (and compares equal to null), as are pending actions, input, time, screen and data path.</summary>
+		/// <summary>A fresh engine: every object is forgotten (and compares equal to null), as are pending actions, input and time.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects)
@@ -172,8 +164,6 @@ namespace UnityEngine
 			Input.s_Up = false;
 			Input.s_MousePosition = Vector3.zero;
 			Input.s_KeysUp.Clear();
-			SetScreen(1080, 1920, 0);
-			Application.ResetState();
 			PoolExtensions.Clear();
 		}
 
@@ -190,7 +180,7 @@ namespace UnityEngine
 				b.m_Awakened = true;
 				Call(b, Messages.Of(b).Awake);
 			}
-			if (b.m_Enabled && !b.m_EnableSent && !b.m_Destroyed && b.m_GameObject.activeInHierarchy)
+			if (!b.m_EnableSent && b.m_GameObject.activeInHierarchy)
 			{
 				b.m_EnableSent = true;
 				Call(b, Messages.Of(b).OnEnable);
@@ -233,7 +223,7 @@ namespace UnityEngine
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
-				if (b != null && !b.m_Destroyed && go.activeInHierarchy)
+				if (b != null && go.activeInHierarchy)
 					AwakeAndEnable(b);
 			}
 			foreach (Transform child in go.transform.m_Children.ToArray())
@@ -252,16 +242,6 @@ namespace UnityEngine
 				ForSubtree(child.m_GameObject, action);
 		}
 
-		internal static void EnabledChanged(MonoBehaviour b)
-		{
-			if (!s_Loaded || !b.m_GameObject.activeInHierarchy)
-				return;
-			if (b.m_Enabled)
-				AwakeAndEnable(b);
-			else
-				Disable(b);
-		}
-
 		/// <summary>Runs a coroutine to its next yield; WaitForSeconds sets the time to wait.</summary>
 		internal static void Step(Coroutine c)
 		{
@@ -275,40 +255,18 @@ namespace UnityEngine
 			c.m_Wait = (wait != null) ? wait.m_Seconds : 0;
 		}
 
-		static void DestroyNow(Object o)
+		static void DestroyNow(GameObject go)
 		{
-			if (o.m_Destroyed)
-				return;
-			GameObject go = o as GameObject;
-			if (go != null)
+			ForSubtree(go, Disable);
+			ForSubtree(go, b =>
 			{
-				if (s_Loaded && go.activeInHierarchy)
-					ForSubtree(go, Disable);
-				ForSubtree(go, b =>
-				{
-					if (b.m_Awakened)
-						Call(b, Messages.Of(b).OnDestroy);
-				});
-				Transform parent = go.transform.m_Parent;
-				if (!ReferenceEquals(parent, null))
-					parent.m_Children.Remove(go.transform);
-				MarkDestroyed(go);
-			}
-			else
-			{
-				Component component = (Component)o;
-				if (component is Transform)
-					return;
-				MonoBehaviour b = component as MonoBehaviour;
-				if (b != null)
-				{
-					Disable(b);
-					if (b.m_Awakened)
-						Call(b, Messages.Of(b).OnDestroy);
-				}
-				component.m_GameObject.m_Components.Remove(component);
-				component.m_Destroyed = true;
-			}
+				if (b.m_Awakened)
+					Call(b, Messages.Of(b).OnDestroy);
+			});
+			Transform parent = go.transform.m_Parent;
+			if (!ReferenceEquals(parent, null))
+				parent.m_Children.Remove(go.transform);
+			MarkDestroyed(go);
 			s_Objects.RemoveAll(x => x.m_Destroyed);
 			s_Behaviours.RemoveAll(x => x.m_Destroyed);
 			foreach (Coroutine c in s_Coroutines)
@@ -327,12 +285,9 @@ namespace UnityEngine
 				MarkDestroyed(child.m_GameObject);
 		}
 
-		/// <summary>Copies the object tree of original (a GameObject or a component of one) to a new root object named name + "(Clone)".</summary>
-		internal static Object Clone(Object original)
+		/// <summary>Copies the object tree of source to a new root object named name + "(Clone)".</summary>
+		internal static GameObject Clone(GameObject source)
 		{
-			GameObject source = original as GameObject;
-			if (source == null)
-				source = ((Component)original).m_GameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<Component> copies = new List<Component>();
 			GameObject root = CopyTree(source, null, map, copies);
@@ -344,17 +299,16 @@ namespace UnityEngine
 				foreach (FieldInfo field in ReferenceFields(copy.GetType()))
 				{
 					object value = field.GetValue(copy);
-					if (value != null)
-						field.SetValue(copy, Remap(value, map));
+					Object mapped;
+					if (value != null && map.TryGetValue((Object)value, out mapped))
+						field.SetValue(copy, mapped);
 				}
-				copy.OnCloned();
 				MonoBehaviour b = copy as MonoBehaviour;
 				if (b != null)
 					s_Behaviours.Add(b);
 			}
-			if (s_Loaded)
-				Activate(root);
-			return map[original];
+			Activate(root);
+			return root;
 		}
 
 		static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<Component> copies)
@@ -364,7 +318,6 @@ namespace UnityEngine
 			Transform t = go.transform;
 			t.m_LocalPosition = source.transform.m_LocalPosition;
 			t.m_LocalScale = source.transform.m_LocalScale;
-			t.m_LocalRotation = source.transform.m_LocalRotation;
 			if (parent != null)
 			{
 				t.m_Parent = parent;
@@ -394,51 +347,20 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Object references inside the copied tree point to their copies; arrays and lists of objects are copied.</summary>
-		static object Remap(object value, Dictionary<Object, Object> map)
-		{
-			Object o = value as Object;
-			if (o != null)
-			{
-				Object mapped;
-				return map.TryGetValue(o, out mapped) ? mapped : value;
-			}
-			Array array = value as Array;
-			if (array != null)
-			{
-				Array copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; ++i)
-				{
-					object item = copy.GetValue(i);
-					if (item != null)
-						copy.SetValue(Remap(item, map), i);
-				}
-				return copy;
-			}
-			IList list = (IList)value;
-			IList listCopy = (IList)Activator.CreateInstance(value.GetType());
-			foreach (object item in list)
-				listCopy.Add(item == null ? null : Remap(item, map));
-			return listCopy;
-		}
-
 		static readonly Dictionary<Type, FieldInfo[]> s_ReferenceFields = new Dictionary<Type, FieldInfo[]>();
 
-		/// <summary>The fields of a component type (below the engine's own bases) that hold objects, or arrays or lists of them.</summary>
+		/// <summary>The fields of a component type (below the engine's own bases) that hold objects; references inside the copied tree are pointed at their copies.</summary>
 		static FieldInfo[] ReferenceFields(Type type)
 		{
 			FieldInfo[] fields;
 			if (s_ReferenceFields.TryGetValue(type, out fields))
 				return fields;
 			List<FieldInfo> found = new List<FieldInfo>();
-			for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					Type ft = f.FieldType;
-					Type element = ft.IsArray ? ft.GetElementType()
-						: (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) ? ft.GetGenericArguments()[0] : ft;
-					if (typeof(Object).IsAssignableFrom(element))
+					if (typeof(Object).IsAssignableFrom(f.FieldType))
 						found.Add(f);
 				}
 			}
@@ -482,15 +404,10 @@ namespace UnityEngine
 				return m;
 			}
 
+			/// <summary>The behaviours all derive straight from MonoBehaviour, so only the type's own methods count.</summary>
 			static MethodInfo Find(Type type, string name, Type[] parameters)
 			{
-				for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
-				{
-					MethodInfo mi = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
-					if (mi != null)
-						return mi;
-				}
-				return null;
+				return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
 			}
 
 			static Action<MonoBehaviour> Bind(Type type, string name)
@@ -517,14 +434,8 @@ namespace UnityEngine
 				return (Action<MonoBehaviour, bool>)open.Invoke(null, new object[] { mi });
 			}
 
-			/// <summary>A method returning IEnumerator (a coroutine Start) is started as a coroutine.</summary>
 			static Action<MonoBehaviour> Open<T>(MethodInfo mi) where T : MonoBehaviour
 			{
-				if (typeof(IEnumerator).IsAssignableFrom(mi.ReturnType))
-				{
-					Func<T, IEnumerator> routine = (Func<T, IEnumerator>)mi.CreateDelegate(typeof(Func<T, IEnumerator>));
-					return b => b.StartCoroutine(routine((T)b));
-				}
 				Action<T> call = (Action<T>)mi.CreateDelegate(typeof(Action<T>));
 				return b => call((T)b);
 			}

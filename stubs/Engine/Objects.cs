@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Object, GameObject, Component, Behaviour and MonoBehaviour: objects, components and their lifecycle.
+// Stands in for UnityEngine.Object, GameObject, Component and MonoBehaviour: objects, components and their lifecycle.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,13 +10,8 @@ namespace UnityEngine
 	public class Object
 	{
 		internal bool m_Destroyed;
-		string m_Name = "";
 
-		public virtual string name
-		{
-			get { return m_Name; }
-			set { m_Name = value; }
-		}
+		public virtual string name { get; set; }
 
 		/// <summary>Like the engine: a destroyed object compares equal to null.</summary>
 		public static bool operator ==(Object a, Object b)
@@ -42,47 +37,34 @@ namespace UnityEngine
 			return !ReferenceEquals(o, null) && !o.m_Destroyed;
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		internal Object ShallowCopy()
 		{
 			return (Object)MemberwiseClone();
 		}
 
-		public static Object Instantiate(Object original)
+		public static GameObject Instantiate(GameObject original)
 		{
 			return EngineHost.Clone(original);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)EngineHost.Clone(original);
-		}
-
 		/// <summary>Destroys at the end of the current frame.</summary>
-		public static void Destroy(Object obj)
+		public static void Destroy(GameObject obj)
 		{
-			if (!ReferenceEquals(obj, null))
-				EngineHost.s_PendingDestroy.Add(obj);
+			EngineHost.s_PendingDestroy.Add(obj);
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
+		public static T FindObjectOfType<T>() where T : Component
 		{
 			return (T)FindObjectOfType(typeof(T));
 		}
 
 		/// <summary>Searches the components of active objects only.</summary>
-		public static Object FindObjectOfType(Type type)
+		public static Component FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in EngineHost.s_Objects)
 			{
-				if (go.m_Destroyed || !go.activeInHierarchy)
+				if (!go.activeInHierarchy)
 					continue;
-				if (type.IsInstanceOfType(go))
-					return go;
 				foreach (Component c in go.m_Components)
 				{
 					if (type.IsInstanceOfType(c))
@@ -140,18 +122,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component
 		{
-			return (T)AddComponent(typeof(T));
-		}
-
-		/// <summary>Adds the components named by [RequireComponent] first when missing.</summary>
-		public Component AddComponent(Type type)
-		{
-			foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				if (GetComponent(require.m_Type0) == null)
-					AddComponent(require.m_Type0);
-			}
-			Component component = (Component)Activator.CreateInstance(type, true);
+			T component = (T)Activator.CreateInstance(typeof(T), true);
 			component.m_GameObject = this;
 			m_Components.Add(component);
 			MonoBehaviour behaviour = component as MonoBehaviour;
@@ -174,16 +145,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c))
-					return c;
-			}
-			return null;
-		}
-
 		/// <summary>Finds an active object by name, or by a path such as "Root/Child/Grandchild".</summary>
 		public static GameObject Find(string name)
 		{
@@ -191,7 +152,7 @@ namespace UnityEngine
 			string[] parts = name.TrimStart('/').Split('/');
 			foreach (GameObject go in EngineHost.s_Objects)
 			{
-				if (go.m_Destroyed || go.name != parts[0] || !go.activeInHierarchy)
+				if (go.name != parts[0] || !go.activeInHierarchy)
 					continue;
 				if (fromRoot && !ReferenceEquals(go.m_Transform.m_Parent, null))
 					continue;
@@ -233,70 +194,35 @@ namespace UnityEngine
 		public override string name
 		{
 			get { return m_GameObject.name; }
-			set { m_GameObject.name = value; }
 		}
 
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
 		}
-
-		public Component GetComponent(Type type)
-		{
-			return m_GameObject.GetComponent(type);
-		}
-
-		/// <summary>Called on a fresh copy made by Instantiate, to give it its own state where a shallow copy would share it.</summary>
-		internal virtual void OnCloned()
-		{
-		}
 	}
 
-	public class Behaviour : Component
-	{
-		internal bool m_Enabled = true;
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set
-			{
-				if (value == m_Enabled)
-					return;
-				m_Enabled = value;
-				MonoBehaviour behaviour = this as MonoBehaviour;
-				if (behaviour != null)
-					EngineHost.EnabledChanged(behaviour);
-			}
-		}
-	}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal bool m_Awakened;
 		internal bool m_EnableSent;
 		internal bool m_Started;
 
 		/// <summary>Runs the routine at once up to its first yield, then each frame after Update.</summary>
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine)
 		{
 			if (!m_GameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-				return null;
+				Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return;
 			}
 			Coroutine coroutine = new Coroutine(this, routine);
 			EngineHost.s_Coroutines.Add(coroutine);
 			EngineHost.Step(coroutine);
-			return coroutine;
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	sealed class Coroutine
 	{
 		internal readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Routine;
@@ -311,7 +237,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float m_Seconds;
 
@@ -321,30 +247,21 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal readonly Type m_Type0;
-
 		public RequireComponent(Type requiredComponent)
 		{
-			m_Type0 = requiredComponent;
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 }

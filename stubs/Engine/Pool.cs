@@ -30,13 +30,13 @@ public static class PoolExtensions
 	public static GameObject Spawn(this GameObject prefab, Vector3 position)
 	{
 		List<GameObject> recycled = Recycled(prefab);
-		GameObject instance = null;
-		while (instance == null && recycled.Count > 0)
+		GameObject instance;
+		if (recycled.Count > 0)
 		{
 			instance = recycled[recycled.Count - 1];
 			recycled.RemoveAt(recycled.Count - 1);
 		}
-		if (instance == null)
+		else
 		{
 			instance = Object.Instantiate(prefab);
 			s_PrefabOf[instance] = prefab;
@@ -46,17 +46,11 @@ public static class PoolExtensions
 		return instance;
 	}
 
-	/// <summary>Deactivates a spawned clone and keeps it for its prefab; an object that no pool made is destroyed.</summary>
+	/// <summary>Deactivates a spawned clone and keeps it for its prefab.</summary>
 	public static void Recycle(this GameObject instance)
 	{
-		GameObject prefab;
-		if (!s_PrefabOf.TryGetValue(instance, out prefab))
-		{
-			Object.Destroy(instance);
-			return;
-		}
 		instance.SetActive(false);
-		List<GameObject> recycled = Recycled(prefab);
+		List<GameObject> recycled = Recycled(s_PrefabOf[instance]);
 		if (!recycled.Contains(instance))
 			recycled.Add(instance);
 	}

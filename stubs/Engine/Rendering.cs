@@ -7,18 +7,17 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
+		public Color color;
 	}
 
-	public class SpriteRenderer : Behaviour
+	public class SpriteRenderer : Component
 	{
 		public Color color = Color.white;
 		public int sortingOrder;
-		public Sprite sprite;
 	}
 
 	/// <summary>Remembers the state played last; there are no animation clips.</summary>
-	public class Animator : Behaviour
+	public class Animator : Component
 	{
 		public float speed = 1;
 
@@ -27,7 +26,7 @@ namespace UnityEngine
 
 		public void Play(string stateName)
 		{
-			Play(stateName, -1, 0);
+			CurrentStateName = stateName;
 		}
 
 		public void Play(string stateName, int layer, float normalizedTime)
@@ -41,7 +40,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class ParticleSystem : Behaviour
+	public class ParticleSystem : Component
 	{
 		float m_RateMin;
 		float m_RateMax;
@@ -79,7 +78,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioSource : Behaviour
+	public class AudioSource : Component
 	{
 		public float volume = 1;
 	}

@@ -16,7 +16,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27
 	}
 
@@ -36,17 +35,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return button == 0 && s_Down;
+			return s_Down;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return button == 0 && s_Up;
+			return s_Up;
 		}
 
 		public static bool GetMouseButton(int button)
 		{
-			return button == 0 && s_Held;
+			return s_Held;
 		}
 
 		public static bool GetKeyUp(KeyCode key)
@@ -55,42 +54,25 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A 1080x1920 portrait screen of unknown dpi.</summary>
 	public static class Screen
 	{
-		internal static int s_Width = 1080;
-		internal static int s_Height = 1920;
-		internal static float s_Dpi = 0;
-
-		public static int width { get { return s_Width; } }
-		public static int height { get { return s_Height; } }
-		public static float dpi { get { return s_Dpi; } }
+		public static int width { get { return 1080; } }
+		public static int height { get { return 1920; } }
+		public static float dpi { get { return 0; } }
 	}
 
 	/// <summary>An orthographic camera looking along +z.</summary>
-	public sealed class Camera : Behaviour
+	public sealed class Camera : Component
 	{
-		public bool orthographic = true;
+		public bool orthographic;
 		public float orthographicSize = 5;
 		const float k_NearClipPlane = 0.3f;
 
-		/// <summary>The first enabled camera on an active object.</summary>
+		/// <summary>The first camera on an active object.</summary>
 		public static Camera main
 		{
-			get
-			{
-				foreach (GameObject go in EngineHost.s_Objects)
-				{
-					if (go.m_Destroyed || !go.activeInHierarchy)
-						continue;
-					foreach (Component c in go.m_Components)
-					{
-						Camera camera = c as Camera;
-						if (camera != null && camera.m_Enabled)
-							return camera;
-					}
-				}
-				return null;
-			}
+			get { return FindObjectOfType<Camera>(); }
 		}
 
 		float UnitsPerPixel
@@ -123,23 +105,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider2D : Behaviour
+	public abstract class Collider2D : Component
 	{
-		public virtual bool OverlapPoint(Vector2 point)
-		{
-			return false;
-		}
+		public abstract bool OverlapPoint(Vector2 point);
 	}
 
 	public sealed class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
-		public Vector2 offset;
+		public Vector2 size;
 
-		/// <summary>The box is centred on the world position plus the offset, its size times the lossy scale.</summary>
+		/// <summary>The box is centred on the world position, its size times the lossy scale.</summary>
 		public override bool OverlapPoint(Vector2 point)
 		{
-			Vector2 centre = (Vector2)transform.position + offset;
+			Vector2 centre = transform.position;
 			Vector3 scale = transform.lossyScale;
 			float halfWidth = Math.Abs(size.x * scale.x) * 0.5f;
 			float halfHeight = Math.Abs(size.y * scale.y) * 0.5f;
@@ -154,18 +132,18 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		/// <summary>The hit's collider is the first enabled collider on an active object that contains the origin.</summary>
+		/// <summary>The hit's collider is the first collider on an active object that contains the origin.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
 		{
 			RaycastHit2D hit = new RaycastHit2D();
 			foreach (GameObject go in EngineHost.s_Objects)
 			{
-				if (go.m_Destroyed || !go.activeInHierarchy)
+				if (!go.activeInHierarchy)
 					continue;
 				foreach (Component c in go.m_Components)
 				{
 					Collider2D collider = c as Collider2D;
-					if (collider != null && collider.m_Enabled && collider.OverlapPoint(origin))
+					if (collider != null && collider.OverlapPoint(origin))
 					{
 						hit.collider = collider;
 						return hit;
@@ -178,55 +156,30 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		readonly string m_Text;
+		public readonly string text;
 
 		public TextAsset(string text)
 		{
-			m_Text = text;
-		}
-
-		public string text
-		{
-			get { return m_Text; }
+			this.text = text;
 		}
 	}
 
 	public static class Resources
 	{
-		/// <summary>Reads the file named name.* from the Resources folder beside the program; null if none.</summary>
+		/// <summary>Reads the file named path.* from the Resources folder beside the program.</summary>
 		public static Object Load(string path)
 		{
-			string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-			string folder = Path.GetDirectoryName(full);
-			if (!Directory.Exists(folder))
-				return null;
-			string[] files = Directory.GetFiles(folder, Path.GetFileName(full) + ".*");
-			if (files.Length == 0)
-				return null;
-			TextAsset asset = new TextAsset(File.ReadAllText(files[0]));
-			asset.name = Path.GetFileName(full);
-			return asset;
+			string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+			return new TextAsset(File.ReadAllText(Directory.GetFiles(folder, path + ".*")[0]));
 		}
 	}
 
 	public static class Application
 	{
-		static string s_PersistentDataPath;
+		/// <summary>Set by the host to the save folder, which it has made.</summary>
+		public static string persistentDataPath;
 
-		/// <summary>Defaults to the folder "save" in the current directory; created on first use.</summary>
-		public static string persistentDataPath
-		{
-			get
-			{
-				if (s_PersistentDataPath == null)
-					s_PersistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "save");
-				Directory.CreateDirectory(s_PersistentDataPath);
-				return s_PersistentDataPath;
-			}
-			set { s_PersistentDataPath = value; }
-		}
-
-		public static int targetFrameRate = -1;
+		public static int targetFrameRate;
 
 		public static void Quit()
 		{
@@ -236,12 +189,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Console.WriteLine("OpenURL " + url);
-		}
-
-		internal static void ResetState()
-		{
-			s_PersistentDataPath = null;
-			targetFrameRate = -1;
 		}
 	}
 
@@ -259,16 +206,6 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args)
 		{
 			Console.WriteLine(format, args);
-		}
-
-		public static void LogWarning(object message)
-		{
-			Console.WriteLine(message);
-		}
-
-		public static void LogError(object message)
-		{
-			Console.WriteLine(message);
 		}
 	}
 }

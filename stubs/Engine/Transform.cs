@@ -10,11 +10,6 @@ namespace UnityEngine
 		internal readonly List<Transform> m_Children = new List<Transform>();
 		internal Vector3 m_LocalPosition;
 		internal Vector3 m_LocalScale = Vector3.one;
-		internal Quaternion m_LocalRotation = Quaternion.identity;
-
-		internal Transform()
-		{
-		}
 
 		public Vector3 localPosition
 		{
@@ -28,11 +23,7 @@ namespace UnityEngine
 			set { m_LocalScale = value; }
 		}
 
-		public Quaternion localRotation
-		{
-			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
-		}
+		public Quaternion localRotation { get; set; }
 
 		public Vector3 lossyScale
 		{
@@ -107,7 +98,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Finds a child, inactive ones too, by name or by a path such as "Child/Grandchild".</summary>
-		public Transform Find(string path)
+		public Transform FindChild(string path)
 		{
 			Transform t = this;
 			foreach (string part in path.Split('/'))
@@ -128,11 +119,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string path)
-		{
-			return Find(path);
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			position += translation;
@@ -146,10 +132,6 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		internal RectTransform()
-		{
-		}
-
 		/// <summary>The local position's x and y.</summary>
 		public Vector2 anchoredPosition
 		{

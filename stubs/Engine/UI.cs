@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI (Graphic, Text, Image, Selectable, Button, Scrollbar, CanvasScaler), UnityEngine.Events and UnityEngine.Assertions.
+// Stands in for UnityEngine.UI (Graphic, Text, Image, Button, Scrollbar, CanvasScaler), UnityEngine.Events and UnityEngine.Assertions.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -29,24 +29,12 @@ namespace UnityEngine.UI
 	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		Material m_Material;
-
-		/// <summary>Each graphic gets its own material on first use.</summary>
-		public Material material
-		{
-			get
-			{
-				if (m_Material == null)
-					m_Material = new Material();
-				return m_Material;
-			}
-			set { m_Material = value; }
-		}
 	}
 
 	public class Text : Graphic
 	{
 		public string text = "";
+		public readonly Material material = new Material();
 	}
 
 	public class Image : Graphic
@@ -55,33 +43,13 @@ namespace UnityEngine.UI
 		public float fillAmount = 1;
 	}
 
-	public class Selectable : MonoBehaviour
+	public class Button : MonoBehaviour
 	{
 		public bool interactable = true;
+		public readonly UnityEvent onClick = new UnityEvent();
 	}
 
-	public class Button : Selectable
-	{
-		public class ButtonClickedEvent : UnityEvent
-		{
-		}
-
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		public ButtonClickedEvent onClick
-		{
-			get { return m_OnClick; }
-			set { m_OnClick = value; }
-		}
-
-		/// <summary>A copy starts with no listeners, as listeners added at run time are not copied.</summary>
-		internal override void OnCloned()
-		{
-			m_OnClick = new ButtonClickedEvent();
-		}
-	}
-
-	public class Scrollbar : Selectable
+	public class Scrollbar : MonoBehaviour
 	{
 		public float value;
 	}

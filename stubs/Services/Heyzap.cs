@@ -60,8 +60,7 @@ namespace Heyzap
 
 		static void Report(string state)
 		{
-			if (s_Listener != null)
-				s_Listener(state, "default");
+			s_Listener?.Invoke(state, "default");
 		}
 	}
 

@@ -74,9 +74,7 @@ public static class NoodleNewsClient
 	static void PresentCreative()
 	{
 		Debug.Log("NoodleNews: creative shown");
-		if (OnWillShowCreative != null)
-			OnWillShowCreative(true);
-		if (OnDidDismissCreative != null)
-			OnDidDismissCreative(false);
+		OnWillShowCreative?.Invoke(true);
+		OnDidDismissCreative?.Invoke(false);
 	}
 }

@@ -1,13 +1,12 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a store that knows the products registered with it, answers on the next frame and declines every purchase unless a test approves one.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
-
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum PurchaseProcessingResult { Complete }
 
 	public enum PurchaseFailureReason
 	{
@@ -16,14 +15,12 @@ namespace UnityEngine.Purchasing
 		ProductUnavailable,
 		SignatureInvalid,
 		UserCancelled,
-		PaymentDeclined,
-		Unknown
+		PaymentDeclined
 	}
 
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
 	}
@@ -37,12 +34,10 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public readonly string id;
-		public readonly ProductType type;
 
-		public ProductDefinition(string id, ProductType type)
+		public ProductDefinition(string id)
 		{
 			this.id = id;
-			this.type = type;
 		}
 	}
 
@@ -77,15 +72,9 @@ namespace UnityEngine.Purchasing
 			this.all = all;
 		}
 
-		/// <summary>Null for an id the store does not know.</summary>
 		public Product WithID(string id)
 		{
-			foreach (Product product in all)
-			{
-				if (product.definition.id == id)
-					return product;
-			}
-			return null;
+			return Array.Find(all, product => product.definition.id == id);
 		}
 	}
 
@@ -110,7 +99,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			m_Products.Add(new ProductDefinition(id, type));
+			m_Products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}
@@ -138,30 +127,20 @@ namespace UnityEngine.Purchasing
 				products.Add(new Product(definition, new ProductMetadata(price)));
 			}
 
-			EngineHost.RunNextFrame(() =>
-			{
-				if (products.Count == 0)
-					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-				else
-					listener.OnInitialized(new Store(listener, new ProductCollection(products.ToArray())));
-			});
+			EngineHost.RunNextFrame(() => listener.OnInitialized(new Store(listener, new ProductCollection(products.ToArray()))));
 		}
 
 		class Store : IStoreController
 		{
 			readonly IStoreListener m_Listener;
-			readonly ProductCollection m_Products;
 
 			public Store(IStoreListener listener, ProductCollection products)
 			{
 				m_Listener = listener;
-				m_Products = products;
+				this.products = products;
 			}
 
-			public ProductCollection products
-			{
-				get { return m_Products; }
-			}
+			public ProductCollection products { get; }
 
 			/// <summary>The answer comes on the next frame, as from a real store.</summary>
 			public void InitiatePurchase(Product product)

@@ -48,7 +48,7 @@ namespace UnityEngine
 		{
 			Debug.Log("Leaderboards:");
 			foreach (KeyValuePair<string, long> score in Scores)
-				Debug.Log(string.Format("  {0}: {1} {2}", score.Key, s_LocalUser.userName, score.Value));
+				Debug.Log(string.Format("  {0}: Player {1}", score.Key, score.Value));
 		}
 
 		public static void ShowAchievementsUI()
@@ -62,24 +62,15 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
+	/// <summary>The stand-in player, named Player.</summary>
 	public class LocalUser
 	{
-		bool m_Authenticated;
-
-		public bool authenticated
-		{
-			get { return m_Authenticated; }
-		}
-
-		public string userName
-		{
-			get { return "Player"; }
-		}
+		public bool authenticated { get; private set; }
 
 		/// <summary>The stand-in player always signs in.</summary>
 		public void Authenticate(Action<bool> callback)
 		{
-			m_Authenticated = true;
+			authenticated = true;
 			callback(true);
 		}
 	}
