@@ -340,7 +340,10 @@ public static class ExampleScene
 	{
 		GameObject window = Obj(ui, "HowToPlayWindow", false);
 		GameObject scrollView = Obj(window, "ScrollView");
-		scrollView.AddComponent<ScrollRectSnap>();
+		GameObject content = Obj(scrollView, "Content");
+		for (int i = 0; i < 3; ++i)
+			Obj(content, "Page " + (i + 1)).transform.localPosition = new Vector3(i * Screen.width, 0, 0);
+		scrollView.AddComponent<ScrollRectSnap>().m_Content = content.transform;
 		ScrollViewPageIndicator indicator = Obj(window, "PageIndicator").AddComponent<ScrollViewPageIndicator>();
 		indicator.m_ScrollRect = scrollView;
 		indicator.m_PageIndicators = new GameObject[3];

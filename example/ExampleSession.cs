@@ -245,6 +245,11 @@ public class ExampleSession
 		else
 			BoardScreen(sb);
 
+		if (top != null && top.m_Window.name == "HowToPlayWindow")
+		{
+			ScrollRectSnap pages = top.m_Window.transform.FindChild("ScrollView").GetComponent<ScrollRectSnap>();
+			sb.AppendFormat("  page {0} of {1}\n", pages.CurrentPage() + 1, pages.m_Content.childCount);
+		}
 		string texts = top != null ? Texts(top.m_Window.transform) : "";
 		if (texts.Length > 0)
 			sb.AppendLine("  " + texts);

@@ -488,16 +488,6 @@ public class JobTests : GameTest
 		Assert.NotNull(Find("MapState/MapBkgContainer/Clouds/4"));
 		Assert.Equal(0, Find("MapState/MapBkgContainer/Clouds/4").transform.childCount);
 
-		Transform window = MapUIController.Instance.m_HowToPlayWindow.transform;
-		window.FindChild("Page0").position = new Vector3(1, 2, 0);
-		window.FindChild("Page1").position = new Vector3(4, 2, 0);
-		Press("MapUIController", "ShowHowToPlayWindow");
-		Assert.Equal(new Vector3(1, 2, 0), window.FindChild("PageIndicator").position);
-		window.FindChild("ScrollView").GetComponent<ScrollRectSnap>().OpenAtPage(1);
-		Run("wait 0.1");
-		Assert.Equal(new Vector3(4, 2, 0), window.FindChild("PageIndicator").position);
-
-		Press("MapUIController", "HideHowToPlayWindow");
 		Stats.AgeId = 0;
 		Press("MapUIController", "PlayGame");
 		Camera camera = Camera.main;
@@ -538,6 +528,28 @@ public class JobTests : GameTest
 		Assert.Equal("+25", popUps.FindChild("TokenGift(Clone)").FindChild("Text").GetComponent<Text>().text);
 		Assert.Equal(25, (int)Stats.Crystals);
 		Assert.NotNull(Find("TokenFocusEffect(Clone)"));
+	}
+
+	[Fact]
+	public void Job20_HowToPlay_DragsTurnThePagesAndTheIndicatorFollows()
+	{
+		StartSaved(true);
+		Transform window = MapUIController.Instance.m_HowToPlayWindow.transform;
+		window.FindChild("Page0").position = new Vector3(1, 2, 0);
+		window.FindChild("Page1").position = new Vector3(4, 2, 0);
+		Press("MapUIController", "ShowHowToPlayWindow");
+		Assert.Contains("page 1 of 3", Session.Screen());
+		Assert.Equal(new Vector3(1, 2, 0), window.FindChild("PageIndicator").position);
+
+		Run("swipe 3 3 left");
+		Assert.Contains("page 2 of 3", Session.Screen());
+		Assert.Equal(new Vector3(4, 2, 0), window.FindChild("PageIndicator").position);
+
+		Run("swipe 3 3 right");
+		Assert.Contains("page 1 of 3", Session.Screen());
+		for (int i = 0; i < 3; ++i)
+			Run("swipe 3 3 left");
+		Assert.Contains("page 3 of 3", Session.Screen());
 	}
 
 	[Fact]
