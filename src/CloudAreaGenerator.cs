@@ -32,7 +32,6 @@ public class CloudAreaGenerator : MonoBehaviour {
 	
 	private void GenerateNew()
 	{
-		Vector3 localPos = this.transform.localPosition;
 //		Delete old clouds
 		List<Transform> transforms = transform.Cast<Transform>().ToList();
 		foreach( Transform t in transforms )
@@ -56,9 +55,7 @@ public class CloudAreaGenerator : MonoBehaviour {
 			newGO.transform.localScale = new Vector3( scale, scale, scale );
 			newGO.transform.SetParent(this.transform);
 			
-			// The parent's own local position is added to a child's local position, so clouds are
-			// offset by it twice.
-			newGO.transform.localPosition = localPos + new Vector3(localShift.x, localShift.y, 0);
+			newGO.transform.localPosition = new Vector3(localShift.x, localShift.y, 0);
 		}
 	}
 	

@@ -186,9 +186,9 @@ public class GameFieldLogic
 	private void ClearFieldTraverseFlag()
 	{
 		GameField gamefield = m_Match3.GameField;
-		for(int j = 0; j < GameField.Width; ++j)
+		for(int j = 0; j < GameField.Height; ++j)
 		{
-			for(int i = 0; i < GameField.Height; ++i)
+			for(int i = 0; i < GameField.Width; ++i)
 			{
 				GameFieldCell cell = gamefield.GetCellAt(i, j);
 				cell.m_TraverseFlag = false;

@@ -124,6 +124,11 @@ public class InGameUIController : MonoBehaviour
         SetupRadialMenu();
     }
 
+    void OnDestroy()
+    {
+        GameEventDispatcher.Instance.DetachListener(m_Listener);
+    }
+
     void Update()
     {
         PlayerStats playerStats = Match3.Instance.PlayerStats;

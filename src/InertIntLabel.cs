@@ -29,6 +29,7 @@ public class InertIntLabel : MonoBehaviour
             // LazyUpdate throws.
             if (m_TargetValue < 0)
             {
+                m_TargetValue = value;
                 CurrentValue = value;
                 LazyUpdate();
             }

@@ -122,6 +122,10 @@ public class MapStateController : MonoBehaviour
 		UpdateCloudsVisual();
 	}
 
+	void OnDestroy() {
+		GameEventDispatcher.Instance.DetachListener(m_Listener);
+	}
+
 	void Update() {		
 		UpdateControls();
 		UpdateCameraInertia();

@@ -195,6 +195,11 @@ public class MapUIController : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		GameEventDispatcher.Instance.DetachListener(m_Listener);
+	}
+
 	private void OnActive()
 	{			
 	}
@@ -699,15 +704,15 @@ public class MapUIController : MonoBehaviour
 		}
 
 		if (cultureValue != null) {
-			cultureValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", building.GetCurrentLevelInfo().PriceCulture);
+			cultureValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", nextLevelInfo.PriceCulture);
 		}
 
 		if (scienceValue != null) {
-			scienceValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", building.GetCurrentLevelInfo().PriceScience);
+			scienceValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", nextLevelInfo.PriceScience);
 		}
 
 		if (moneyValue != null) {
-			moneyValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", building.GetCurrentLevelInfo().PriceMoney);
+			moneyValue.GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}", nextLevelInfo.PriceMoney);
 		}
 
 		if (upgradeTime != null) {

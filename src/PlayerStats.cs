@@ -396,10 +396,11 @@ public class PlayerStats : IGameEventListener {
 
       try {
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Create (Application.persistentDataPath + "/properties." + "bin");
-        bf.Serialize(file, playerData);
-        file.Close();
-      } catch (Exception) {
+        using (FileStream file = File.Create (Application.persistentDataPath + "/properties." + "bin")) {
+          bf.Serialize(file, playerData);
+        }
+      } catch (Exception e) {
+        Debug.Log(e);
       }
     }
     
@@ -448,6 +449,8 @@ public class PlayerStats : IGameEventListener {
           }
         }
       } catch (Exception) {
+        if (file != null)
+          file.Close();
       }
 
       DetermineResourcesGlobalLimits();

@@ -140,12 +140,11 @@ public class PlayerStatsGPGStorage : PlayerStatsStorage
 	
 	private void LoadSavedGame(ISavedGameMetadata gameMetadata, Action<bool, PlayerStats.Data> callback)
 	{	
-		m_DataRetrievedFromCloud = true;
-		
 		try
 		{
 			PlayGamesPlatform.Instance.SavedGame.ReadBinaryData(gameMetadata, (status, savedData) => {
 			       bool result = status == SavedGameRequestStatus.Success;
+			       m_DataRetrievedFromCloud |= result;
 			       Log(result, String.Format("[SaveGame][GPG] ReadBinaryData {0}", status));			       
 			       
 			       bool isValid = false;

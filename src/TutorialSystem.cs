@@ -92,6 +92,11 @@ public class TutorialSystem : MonoBehaviour
 		GameEventDispatcher.Instance.AttachListener(m_Listener);
 	}
 
+	void OnDestroy()
+	{
+		GameEventDispatcher.Instance.DetachListener(m_Listener);
+	}
+
 	void Update()
 	{
 		if (m_ActiveIdx != -1 && m_Tutorials[m_ActiveIdx].m_EndsOnPress && Input.GetMouseButtonDown(0))

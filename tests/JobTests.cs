@@ -489,7 +489,10 @@ public class JobTests : GameTest
 		Assert.Equal(0, Find("MapState/MapBkgContainer/Clouds/4").transform.childCount);
 
 		Stats.AgeId = 0;
-		Press("MapUIController", "PlayGame");
+		MapUIController.Instance.PlayGame();
+		Session.Frames(1.0f / 30);
+		Assert.Equal("250", Text("GameState/InGameUI/HUD/Money"));
+		Session.Frames(1.0f);
 		Camera camera = Camera.main;
 		Assert.Equal(8.0f * 1920 / 1080, camera.orthographicSize, 3);
 		CanvasScaler scaler = Find("Canvas").GetComponent<CanvasScaler>();
