@@ -50,7 +50,7 @@ public class CloudAreaGenerator : MonoBehaviour {
 			Vector2 localShift = new Vector2(xshift, yshift);
 			// An empty or null prefab list throws here; Random.Range with int bounds excludes
 			// Count.
-			GameObject newGO = GameObject.Instantiate(m_Prefabs[Random.Range(0, m_Prefabs.Count)]) as GameObject;
+			GameObject newGO = GameObject.Instantiate(m_Prefabs[Random.Range(0, m_Prefabs.Count)]);
 			float scale = Random.Range(m_MinScale, m_MaxScale);
 			newGO.transform.localScale = new Vector3( scale, scale, scale );
 			newGO.transform.SetParent(this.transform);

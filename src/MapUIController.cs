@@ -625,12 +625,12 @@ public class MapUIController : MonoBehaviour
 		}		
 
 		if (m_BuildingConstructWindowCapacityProgressBar != null) {
-			float vCapacityProgress = (float)levelInfo.Capacity / (float)GameConfiguration.Instance.GetBuildingsMaxCapacity(building.Production);
+			float vCapacityProgress = (float)levelInfo.Capacity / GameConfiguration.Instance.GetBuildingsMaxCapacity(building.Production);
 			m_BuildingConstructWindowCapacityProgressBar.fillAmount = vCapacityProgress;
 		}
 
 		if (m_BuildingConstructWindowProductionProgressBar != null) {
-			float vProductionProgress = (float)levelInfo.ProductionRate / (float)GameConfiguration.Instance.GetBuildingsMaxProductionRate(building.Production);
+			float vProductionProgress = (float)levelInfo.ProductionRate / GameConfiguration.Instance.GetBuildingsMaxProductionRate(building.Production);
 			m_BuildingConstructWindowProductionProgressBar.fillAmount = vProductionProgress;
 		}
 
@@ -1033,11 +1033,11 @@ public class MapUIController : MonoBehaviour
 			}
 
 			if (m_BuildingInfoWindowCapacityProgressBar != null) {
-				m_BuildingInfoWindowCapacityProgressBar.fillAmount = (float)building.ResourceQuantity / (float)building.GetCurrentLevelInfo().Capacity;
+				m_BuildingInfoWindowCapacityProgressBar.fillAmount = (float)building.ResourceQuantity / building.GetCurrentLevelInfo().Capacity;
 			}
 
 			if (m_BuildingInfoWindowProductionRateProgressBar != null) {
-				m_BuildingInfoWindowProductionRateProgressBar.fillAmount = (float)building.GetCurrentLevelInfo().ProductionRate / (float)GameConfiguration.Instance.GetBuildingsMaxProductionRate(building.Production);
+				m_BuildingInfoWindowProductionRateProgressBar.fillAmount = (float)building.GetCurrentLevelInfo().ProductionRate / GameConfiguration.Instance.GetBuildingsMaxProductionRate(building.Production);
 			}
 
 			if(m_BuildingInfoWindowProductionRateBoostGroup != null) {
