@@ -57,8 +57,6 @@ public class GameFieldController
 		{
 			m_MousePressPosition = Input.mousePosition;
 
-			Vector3 point = UnityEngine.Camera.main.ScreenToWorldPoint(m_MousePressPosition);
-
 			m_Ray = Camera.main.ScreenPointToRay(m_MousePressPosition);
 			m_RaycastHit = Physics2D.Raycast(m_Ray.origin, m_Ray.direction);
 			

@@ -572,8 +572,6 @@ public class GameFieldLogic
 
 	private void ClearGameField()
 	{
-        GameField gamefield = m_Match3.GameField;
-        		
 		for(int i = 0; i < GameField.Height; ++i)
 		{
 			for(int j = 0; j < GameField.Width; ++j)
@@ -595,7 +593,6 @@ public class GameFieldLogic
 	public int GetEmptyCellsCount()
 	{
 		int cellscount = 0;
-		GameField gamefield = m_Match3.GameField;
 
 		for(int i = 0; i < GameField.Height; ++i)
 		{
@@ -613,7 +610,6 @@ public class GameFieldLogic
     private int GetTokensCount()
     {
         int tokensCount = 0;
-        GameField gamefield = m_Match3.GameField;
 
         for(int i = 0; i < GameField.Height; ++i)
         {
@@ -651,8 +647,6 @@ public class GameFieldLogic
 
 	private void SetupFieldVisual()
 	{
-		GameField gamefield = m_Match3.GameField;
-
 		// Bounds start inverted so the first non-hole cell sets them; an all-hole board leaves
 		// them inverted.
 		int left = GameField.Width - 1;
@@ -681,9 +675,6 @@ public class GameFieldLogic
 		}
 
         float cellSize = m_Match3.GameField.m_CellSize;
-        float cellSizeHalf = cellSize * 0.5f;
-        float gamefieldSizeX = cellSize * (right - left + 1);
-        float gamefieldSizeY = cellSize * (top - bot + 1);
         // Shifts the field so the non-hole area is centred; for width 5 with columns 1..4 open the
         // offset is -0.5 cell.
         float gamefieldCenterOffsetX = 0.5f * cellSize * (GameField.Width - 1 - right - left);
