@@ -8,7 +8,7 @@ using UnityEngine;
 public class GameFieldWarehouse
 {
 	public const int EMPTY_OBJECT	= -1;
-	const int UFO_OBJECT			= 999;
+	public const int UFO_OBJECT		= 999;
 
 	Match3		m_Match3;
 	GameObject	m_Token;					// the stored character, held under the slot and in no cell

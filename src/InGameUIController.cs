@@ -331,7 +331,7 @@ public class InGameUIController : MonoBehaviour
         PlayerStats playerStats = PlayerStats.Instance;
         // The UFO item is named "Item 1000", so itemIndex 999 marks the UFO; any other index is a
         // character bought with resources.
-        if (itemIndex != 999)
+        if (itemIndex != GameFieldWarehouse.UFO_OBJECT)
         {
             PlayerStats.ResourceType priceResourceType = gameConfig.GetCharacterPriceResourceType(id - 1);
             int price = gameConfig.GetCharacterPrice(id - 1);
@@ -730,7 +730,7 @@ public class InGameUIController : MonoBehaviour
 
         if (state == AdManager.AdState.AD_INCENTIVIZED_RESULT_COMPLETE)
         {
-            int itemIndex = 999; // UFO
+            int itemIndex = GameFieldWarehouse.UFO_OBJECT;
             // Clamped at zero, because the free tutorial UFO also passes through here when Ufo may
             // already be 0.
             PlayerStats.Instance.Ufo = (SInt)Mathf.Max((int)(PlayerStats.Instance.Ufo - (SInt)1), 0);

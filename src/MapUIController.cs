@@ -175,11 +175,11 @@ public class MapUIController : MonoBehaviour
 	{		
 		OnActive();
 
-		if (TutorialSystem.Instance.StartTutorial(4)) {
+		if (TutorialSystem.Instance.StartTutorial((int)TutorialSystem.TutorialIds.TI_COLLECT_ENERGY)) {
 			MapStateController.Instance.SetupCameraOffsetInstantly(-2.09f);
 		}
 
-		if (TutorialSystem.Instance.StartTutorial(10)) {
+		if (TutorialSystem.Instance.StartTutorial((int)TutorialSystem.TutorialIds.TI_FIRST_PRODUCTION)) {
 			MapStateController.Instance.ForceAllBuildingsProduction();
 			MapStateController.Instance.SetupCameraOffsetInstantly(-2.09f);
 		}
@@ -449,7 +449,7 @@ public class MapUIController : MonoBehaviour
 
 	public void BMConstruct()
 	{
-		TutorialSystem.Instance.FinishTutorial(5);
+		TutorialSystem.Instance.FinishTutorial((int)TutorialSystem.TutorialIds.TI_UNLOCK);
 				
 		// Show "Construct this building" window		
 		ShowBuildingConstructWindow();
