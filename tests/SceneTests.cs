@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of the guide, on the start program's scene and commands.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing the game does, on the start program's scene and commands.</summary>
+public class SceneTests : GameTest
 {
 	const string ShopItems = "GameState/InGameUI/ShopWindow/ObjectsPanel/ScrollView/Items/";
 	const string CrystalItems = "Canvas/CrystalsShopWindow/CrystalsPanel/ScrollView/Items/";
@@ -27,7 +27,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job01_Start_FirstRunPlaysTheTutorialBoardThenTheMapOpens()
+	public void Start_FirstRunPlaysTheTutorialBoardThenTheMapOpens()
 	{
 		Start();
 		Assert.StartsWith("== gameplay | window: none | tutorial: 0 [Hint0] ==", Session.Screen());
@@ -45,7 +45,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job02_Slide_SpawnsMergesChainsAndRewards()
+	public void Slide_SpawnsMergesChainsAndRewards()
 	{
 		StartSaved(false, ps => ps.Energy = 100);
 		SetBoard("#332.#", "#1.2.#", "#1...#", "#1...#", "#.1..#", "######");
@@ -66,7 +66,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job03_Tutorial_FirstGameSwipesTheFreeUfoAndTheMapGuides()
+	public void Tutorial_FirstGameSwipesTheFreeUfoAndTheMapGuides()
 	{
 		Start();
 		string board = Board();
@@ -127,7 +127,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job04_Continue_RestartRestoresTheLevel()
+	public void Continue_RestartRestoresTheLevel()
 	{
 		Start();
 		Run("swipe 3 1 left");
@@ -144,7 +144,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job05_CharactersShop_BuysACharacterWithResources()
+	public void CharactersShop_BuysACharacterWithResources()
 	{
 		StartSaved(false);
 		Press("InGameUIController", "OpenCharactersShop");
@@ -162,7 +162,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job06_Reserve_DropsACharacterOnACellAndTheUfoOnAToken()
+	public void Reserve_DropsACharacterOnACellAndTheUfoOnAToken()
 	{
 		StartSaved(false, ps => ps.Culture = 100);
 		SetBoard("#1...#", "#....#", "#....#", "#....#", "#...2#", "######");
@@ -189,7 +189,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job07_OutOfEnergy_RefillsForCrystalsOrByAd()
+	public void OutOfEnergy_RefillsForCrystalsOrByAd()
 	{
 		StartSaved(false, ps => ps.Energy = 0);
 		SetBoard("#....#", "#....#", "#....#", "#....#", "#1...#", "######");
@@ -220,7 +220,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job08_Regeneration_EnergyAndUfosComeBackWhileClosed()
+	public void Regeneration_EnergyAndUfosComeBackWhileClosed()
 	{
 		StartSaved(false, ps => { ps.Energy = 20; ps.Ufo = 1; });
 		Run("quit");
@@ -237,7 +237,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job09_Map_ConstructsAndCollectsInOrder()
+	public void Map_ConstructsAndCollectsInOrder()
 	{
 		StartSaved(true, ps => ps.AgeId = 2);
 		Assert.Contains("buildings: 0 production 0/150, 1 unlocked, 2 locked", Session.Screen());
@@ -263,7 +263,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job10_Switch_MapAndGameplayWithTransitionAndInterstitial()
+	public void Switch_MapAndGameplayWithTransitionAndInterstitial()
 	{
 		StartSaved(true, ps => ps.GameNum = 5);
 		Run("wait 2");
@@ -287,7 +287,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job11_MainMenu_ContinuesTheLevelAndOpensItsWindows()
+	public void MainMenu_ContinuesTheLevelAndOpensItsWindows()
 	{
 		Start();
 		Run("swipe 3 1 left");
@@ -313,7 +313,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job12_Options_SoundAndMusicAreSavedAndFollowed()
+	public void Options_SoundAndMusicAreSavedAndFollowed()
 	{
 		StartSaved(true);
 		Press("MapUIController", "ShowOptionsWindow");
@@ -337,7 +337,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_CrystalsShop_ShowsPacksAndAnUnpaidPurchaseFails()
+	public void CrystalsShop_ShowsPacksAndAnUnpaidPurchaseFails()
 	{
 		StartSaved(true);
 		Press("CommonUIController", "ShowCrystalsShopWindow");
@@ -357,7 +357,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job14_Results_ButtonsAndTheRateWindowAfterTheFourthGame()
+	public void Results_ButtonsAndTheRateWindowAfterTheFourthGame()
 	{
 		StartSaved(false, ps => ps.GameNum = 2);
 		Stats.Scores = 70;
@@ -390,7 +390,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job15_Save_OnFocusLossGameOverAndQuit()
+	public void Save_OnFocusLossGameOverAndQuit()
 	{
 		StartSaved(false);
 		Stats.Crystals = 7;
@@ -411,7 +411,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_Notifications_ScheduledOnFocusLossAndCancelledOnReturn()
+	public void Notifications_ScheduledOnFocusLossAndCancelledOnReturn()
 	{
 		StartSaved(true, ps => { ps.Energy = 10; ps.AgeId = 1; });
 		Run("tap 1");
@@ -430,7 +430,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job17_Analytics_EventsAndTheAchievementOfTheAge()
+	public void Analytics_EventsAndTheAchievementOfTheAge()
 	{
 		StartSaved(false);
 		SetBoard("#22..#", "#....#", "#....#", "#....#", "#..2.#", "######");
@@ -443,7 +443,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_Localization_TextsAndTheLanguageChild()
+	public void Localization_TextsAndTheLanguageChild()
 	{
 		StartSaved(true);
 		Assert.NotNull(Find("MapState/MapUI/Logo/en"));
@@ -454,7 +454,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job19_Support_ResponsesInHowToPlayGrantCrystals()
+	public void Support_ResponsesInHowToPlayGrantCrystals()
 	{
 		StartSaved(true);
 		NoodleNewsClient.SupportIdentifier = "support-7";
@@ -471,7 +471,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_UiComponents_OnTheMapTheBoardAndPopUpsThroughThePool()
+	public void UiComponents_OnTheMapTheBoardAndPopUpsThroughThePool()
 	{
 		StartSaved(true, ps => ps.AgeId = 3);
 		PulseAnimator pulse = Find("MapState/MapBkgContainer/Building0").GetComponent<PulseAnimator>();
@@ -534,7 +534,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_HowToPlay_DragsTurnThePagesAndTheIndicatorFollows()
+	public void HowToPlay_DragsTurnThePagesAndTheIndicatorFollows()
 	{
 		StartSaved(true);
 		Transform window = MapUIController.Instance.m_HowToPlayWindow.transform;
@@ -556,7 +556,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job21_Configuration_DrivesShapeLimitsAndSpawns()
+	public void Configuration_DrivesShapeLimitsAndSpawns()
 	{
 		StartSaved(false, ps => { ps.BestBuildingAgeId = 2; ps.AgeId = 6; });
 
